@@ -1,0 +1,7 @@
+/// <summary>
+/// Pistol is zero, so an unassigned weaponType field reads as Pistol.
+/// </summary>
+public enum weaponType{
+	Pistol,
+	Gun
+}
