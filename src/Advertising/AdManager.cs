@@ -191,3 +191,20 @@ namespace Advertising
         }
     }
 }
+
+namespace Advertising
+{
+    /// <summary>
+    /// Holds the ad network's app key and initialises the network when the scene starts, which
+    /// registers the listener that brings ad-close callbacks back to the game.
+    /// </summary>
+    public class AdManager : MonoBehaviour
+    {
+        public string appKey = string.Empty;
+
+        void Start()
+        {
+            AdCernel.InitAd(appKey);
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as the example does, in a fresh state, and drives it with the example's commands.
+/// </summary>
+public static class Play
+{
+	static System.Collections.Generic.Dictionary<FieldInfo, object> initial;
+
+	/// <summary>
+	/// Every static of the game, the stand-ins and the example back to what a new process has:
+	/// values as first seen, collections emptied.
+	/// </summary>
+	static void FreshStatics()
+	{
+		if (initial == null)
+		{
+			initial = new System.Collections.Generic.Dictionary<FieldInfo, object>();
+			foreach (Assembly asm in new[] { typeof(tutorial).Assembly, typeof(EngineHost).Assembly, typeof(ZombieScene).Assembly })
+				foreach (Type t in asm.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (!f.IsLiteral) initial[f] = f.GetValue(null);
+		}
+		foreach (var (f, value) in initial)
+		{
+			if (value is Array array) Array.Clear(array);
+			else value?.GetType().GetMethod("Clear", Type.EmptyTypes)?.Invoke(value, null);
+			if (!f.IsInitOnly) f.SetValue(null, value);
+		}
+	}
+
+	public static void Start(params string[] lines)
+	{
+		FreshStatics();
+		UnityEngine.Random.InitState(7);
+		ZombieScene.Setup();
+		EngineHost.LoadScene("ZombieATD");
+		Run(lines);
+	}
+
+	public static string Run(params string[] lines) => string.Concat(lines.Select(Commands.Run));
+
+	public static T Find<T>(string name) where T : Component => GameObject.Find(name)?.GetComponent<T>();
+}
