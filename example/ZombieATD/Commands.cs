@@ -138,7 +138,7 @@ public static class Commands
 		}
 		foreach (AudioSource s in AudioController.Playing())
 			o.AppendLine($"sound {s.clip.name} volume {s.volume:0.00} 3D {s.spatialBlend:0.00}");
-		o.AppendLine($"ad: {(Appodeal.OnScreen != 0 ? "on screen " + Appodeal.OnScreen : "none on screen")}, loaded {(Advertising.AdCernel.IsLoadedRewardedVideoOrInterstitial() ? "yes" : "no")}, banner {(Appodeal.BannerShown ? "shown" : "hidden")}");
+		o.AppendLine($"ad: {(Appodeal.OnScreen == Appodeal.INTERSTITIAL ? "interstitial on screen" : Appodeal.OnScreen == Appodeal.REWARDED_VIDEO ? "rewarded video on screen" : "none on screen")}, loaded {(Advertising.AdCernel.IsLoadedRewardedVideoOrInterstitial() ? "yes" : "no")}, banner {(Appodeal.BannerShown ? "shown" : "hidden")}");
 		foreach (string label in EngineHost.GuiLabels) o.AppendLine("gui: " + label);
 		o.AppendLine($"axes: Horizontal {CrossPlatformInputManager.GetAxis("Horizontal"):0.00} Vertical {CrossPlatformInputManager.GetAxis("Vertical"):0.00}");
 		return o.ToString();

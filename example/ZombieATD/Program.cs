@@ -8,6 +8,7 @@ public static class Program
 	public static void Main()
 	{
 		Console.OutputEncoding = System.Text.Encoding.UTF8;
+		System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 		ZombieScene.Setup();
 		EngineHost.LoadScene("ZombieATD");
 		string line;

@@ -180,9 +180,11 @@ public static class ZombieScene
 		Box(wall, new Vector3(20f, 4f, 1f), new Vector3(20f, 12.4f, 50f));
 		for (int i = 0; i < 22; i++)
 		{
-			// 0-15 (the wave points) and 17-21 lie far from the player; 16 is the first tutorial zombie's.
+			// All lie far from the player but 16, the first tutorial zombie's; 9, where the camera
+			// turns in the tutorial, is behind the second tutorial zombie.
 			double a = i * Math.PI / 8 + (i > 16 ? 0.2 : 0);
 			Vector3 p = new Vector3(20f + (float)Math.Sin(a) * 55f, 10.4f, 64f + (float)Math.Cos(a) * 55f);
+			if (i == 9) p = new Vector3(-17f, 10.4f, 91.6f);
 			Obj("EnemyPointSpawn" + i, null, i == 16 ? new Vector3(8f, 10.4f, 78f) : p);
 		}
 
@@ -263,7 +265,11 @@ public static class ZombieScene
 		vote.sOn = new Sprite { name = "starOn" };
 		vote.sOff = new Sprite { name = "starOff" };
 		foreach (string star in new[] { "s11", "s12", "s13", "s14", "s15", "s21", "s22", "s23", "s24", "s25" })
-			Set(vote, star, UiImage("Star" + star.Substring(1), panel.transform));
+		{
+			Image image = UiImage("Star" + star.Substring(1), panel.transform);
+			image.sprite = vote.sOff;
+			Set(vote, star, image);
+		}
 		vote.t1 = UiText("ControlVote", panel.transform);
 		vote.t2 = UiText("GameVote", panel.transform);
 		vote.tRes = UiText("ConfirmVote", panel.transform);
