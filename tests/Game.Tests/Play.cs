@@ -46,5 +46,17 @@ public static class Play
 
 	public static string Run(params string[] lines) => string.Concat(lines.Select(Commands.Run));
 
+	/// <summary>A new game past the training prompt, answered No with no ad loaded: play starts.</summary>
+	public static void InPlay(params string[] lines) => Start(new[] { "wait 1", "call uiController TutorialNo", "wait 0.1" }.Concat(lines).ToArray());
+
 	public static T Find<T>(string name) where T : Component => GameObject.Find(name)?.GetComponent<T>();
+
+	public static EnemyData[] Zombies(string name = null) => EngineHost.Objects.Select(g => g.GetComponent<EnemyData>())
+		.Where(z => z != null && !z.enemyDead && (name == null || z.name == name)).ToArray();
+
+	public static weaponInfo Weapon(weaponType type) => linksFromObjects.shootScrS.weaponList[(int)type];
+
+	/// <summary>Where the aim ray meets the ground plane's height + h at distance d ahead of the shoulder camera (player facing +z).</summary>
+	public static string Crosshair(float distance, float feet = 10.4f) =>
+		$"{ZombieScene.PlayerStart.x + 0.5f} {feet} {ZombieScene.PlayerStart.z - 1.2f + distance}".Replace(',', '.');
 }
