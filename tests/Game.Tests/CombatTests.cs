@@ -132,7 +132,7 @@ public class CombatTests
 		Assert.True(linksFromObjects.UIControllerS.bloodL.color.a + linksFromObjects.UIControllerS.bloodR.color.a > 0.5f);
 		Play.Run("wait 1.5");
 		Assert.Equal(80, linksFromObjects.HealthScrS.health);
-		Play.Run("wait 9");
+		Play.Run("wait 10");
 		string shown = Play.Run("show");
 		Assert.Contains("sound low_health volume 0.33 3D 0.00", shown);
 		Assert.Contains("shown HpBar fill 0.20", shown);
