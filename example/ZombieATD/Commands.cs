@@ -38,7 +38,8 @@ public static class Commands
 				case "stick":
 					return Drag(linksFromObjects.UIControllerS.touchMoveI, F(a[1]), F(a[2]), false);
 				case "move":
-					GameObject g = GameObject.Find(a[1]);
+					// A dead zombie lies there until it is removed: the next one of that name is meant.
+					GameObject g = EngineHost.Objects.FirstOrDefault(o => o.name == a[1] && o.activeInHierarchy && !(o.GetComponent<EnemyData>()?.enemyDead ?? false));
 					if (g == null) return "no object " + a[1] + "\n";
 					g.transform.position = new Vector3(F(a[2]), F(a[3]), F(a[4]));
 					return "";

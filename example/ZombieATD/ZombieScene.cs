@@ -194,7 +194,7 @@ public static class ZombieScene
 		GameObject units = Obj("Units");
 		GameObject enemy = Obj("Enemy");
 		EnemyWaveSystem waves = Add<EnemyWaveSystem>(enemy, w => w.units = units.transform);
-		Add<Enemy>(enemy, e => { e.enemyWaveScrGet = waves; e.unitsHere = units; e.getBodyHero = player.transform.FindChild("Hips"); });
+		Add<Enemy>(enemy, e => { e.enemyWaveScrGet = waves; e.unitsHere = units; e.getBodyHero = player.transform.FindChild("Model"); });
 		Add<EnemyRandomSpawn>(enemy, r => r.units = units.transform);
 		Add<EnemyStat>(enemy);
 
@@ -293,25 +293,24 @@ public static class ZombieScene
 			}
 		});
 
-		// The rig: bones that become a ragdoll when the player dies.
-		Transform bone = player.transform;
-		Transform hips = null;
+		// The hero's model, and in it the rig: bones that become a ragdoll when the player dies.
+		Transform model = Obj("Model", player.transform).transform;
+		Transform bone = model;
 		foreach (collidersOnRig.bodyParts part in new[] { collidersOnRig.bodyParts.hips, collidersOnRig.bodyParts.spine1, collidersOnRig.bodyParts.spine2, collidersOnRig.bodyParts.head })
 		{
-			GameObject b = Obj(part == collidersOnRig.bodyParts.hips ? "Hips" : part.ToString(), bone, new Vector3(0f, bone == player.transform ? 1f : 0.25f, 0f));
+			GameObject b = Obj(part == collidersOnRig.bodyParts.hips ? "Hips" : part.ToString(), bone, new Vector3(0f, bone == model ? 1f : 0.25f, 0f));
 			b.layer = IgnoreRaycast;
 			Sphere(b, 0.15f).enabled = false;
 			Transform parentBone = bone;
 			Add<collidersOnRig>(b, r => { r.bodyPart = part; r.parentRigi = parentBone; });
 			bone = b.transform;
-			hips = hips ?? bone;
 		}
 
 		var weapons = new List<weaponInfo>();
 		foreach (weaponType type in new[] { weaponType.Pistol, weaponType.Gun })
 		{
-			GameObject model = Obj(type.ToString(), player.transform, new Vector3(0.3f, 1.3f, 0.4f));
-			model.SetActive(type == weaponType.Pistol);
+			GameObject weaponModel = Obj(type.ToString(), player.transform, new Vector3(0.3f, 1.3f, 0.4f));
+			weaponModel.SetActive(type == weaponType.Pistol);
 			var w = new weaponInfo { weapon = type, reloadSound = Clip(type + "_reload", 1.5f) };
 			bool pistol = type == weaponType.Pistol;
 			w.ammoMax = pistol ? 12 : 30;
@@ -319,9 +318,9 @@ public static class ZombieScene
 			w.damage = pistol ? 25 : 20;
 			w.time = pistol ? 0.4f : 0.1f;
 			w.status = pistol ? weaponStatus.Ready : weaponStatus.NotAvailable;
-			Set(w, "weaponGO", model);
-			Set(w, "bulletStart", Obj("BulletStart", model.transform, new Vector3(0f, 0f, 0.3f)).transform);
-			Set(w, "cartridge", Obj("Cartridge", model.transform).transform);
+			Set(w, "weaponGO", weaponModel);
+			Set(w, "bulletStart", Obj("BulletStart", weaponModel.transform, new Vector3(0f, 0f, 0.3f)).transform);
+			Set(w, "cartridge", Obj("Cartridge", weaponModel.transform).transform);
 			Set(w, "shootSound", Clip(type + "_shot", 0.3f));
 			weapons.Add(w);
 		}
