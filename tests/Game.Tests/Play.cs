@@ -44,7 +44,13 @@ public static class Play
 		Run(lines);
 	}
 
-	public static string Run(params string[] lines) => string.Concat(lines.Select(Commands.Run));
+	/// <summary>Runs the commands; an exception that a message of the game threw fails the test.</summary>
+	public static string Run(params string[] lines)
+	{
+		string output = string.Concat(lines.Select(Commands.Run));
+		Assert.Empty(EngineHost.Errors);
+		return output;
+	}
 
 	/// <summary>A new game past the training prompt, answered No with no ad loaded: play starts.</summary>
 	public static void InPlay(params string[] lines) => Start(new[] { "wait 1", "call uiController TutorialNo", "wait 0.1" }.Concat(lines).ToArray());

@@ -113,6 +113,8 @@ public class WorldTests
 		Assert.Equal(weaponStatus.Ready, Play.Weapon(weaponType.Gun).status);
 		Assert.Contains("shown ChangeWeaponButton", shown);
 		Assert.Contains("PointsText: \"scores: 100\"", shown);
+		Play.Run(Take(TypeSupportObjects.Bonus, "Bonus(Clone)"), "wait 0.1");
+		Assert.Equal(new[] { "FindFirst: Aidkit", "FindFirst: Ammo", "FindFirst: MachineGun", "FindFirst: Bonus" }, UserAnalytics.Messages.Where(m => m.StartsWith("FindFirst")));
 	}
 
 	[Fact]
