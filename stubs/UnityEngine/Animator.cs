@@ -54,7 +54,6 @@ namespace UnityEngine
 		public void SetBool(int id, bool value) => parameters[id] = value;
 		public bool GetBool(string name) => parameters.TryGetValue(StringToHash(name), out object v) && (bool)v;
 		public void SetInteger(int id, int value) => parameters[id] = value;
-		public int GetInteger(string name) => parameters.TryGetValue(StringToHash(name), out object v) ? (int)v : 0;
 		public void SetTrigger(string name) => SetTrigger(StringToHash(name));
 
 		public void SetTrigger(int id)

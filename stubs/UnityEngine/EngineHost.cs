@@ -68,7 +68,6 @@ namespace UnityEngine
 		/// <summary>One frame of the given length, in Unity's order.</summary>
 		public static void Frame(float seconds)
 		{
-			Time.unscaledDeltaTime = seconds;
 			Time.unscaledTime += seconds;
 			Time.deltaTime = Math.Min(seconds, Time.maximumDeltaTime) * Time.timeScale;
 			Time.time += Time.deltaTime;

@@ -14,7 +14,6 @@ namespace UnityEngine
 		public static int frameCount;
 		public static float time;
 		public static float unscaledTime;
-		public static float unscaledDeltaTime;
 	}
 
 	public static class Screen
@@ -46,7 +45,6 @@ namespace UnityEngine
 		public static bool HasKey(string key) => ints.ContainsKey(key);
 		public static int GetInt(string key, int defaultValue = 0) => ints.TryGetValue(key, out int v) ? v : defaultValue;
 		public static void SetInt(string key, int value) => ints[key] = value;
-		public static void DeleteAll() => ints.Clear();
 	}
 
 	public static class Debug

@@ -18,7 +18,6 @@ namespace UnityEngine
 		public Vector3 point;
 		public float distance;
 		public Collider collider;
-		public Transform transform => collider?.transform;
 	}
 
 	public class Collider : Component
@@ -244,7 +243,6 @@ namespace UnityEngine
 
 		public Vector3 destination { get => target; set => SetDestination(value); }
 		public Vector3 nextPosition { get => transform.position; set { } }
-		public bool isStopped => stopped;
 
 		public bool SetDestination(Vector3 d)
 		{

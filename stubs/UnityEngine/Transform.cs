@@ -12,9 +12,8 @@ namespace UnityEngine
 		Quaternion localRot = Quaternion.identity;
 
 		public Quaternion localRotation { get => localRot; set => localRot = Quaternion.Normalize(value); }
-		public Transform parent { get => parentT; set => SetParent(value, true); }
+		public Transform parent => parentT;
 		public Transform root => parentT == null ? this : parentT.root;
-		public int childCount => children.Count;
 
 		public Vector3 position
 		{
@@ -26,7 +25,7 @@ namespace UnityEngine
 			get => parentT == null ? localRot : parentT.rotation * localRot;
 			set => localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
 		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+		public Vector3 eulerAngles => rotation.eulerAngles;
 		public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
 
@@ -55,7 +54,6 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) => children[index];
 		public Transform FindChild(string n) => children.Find(c => c.gameObject.name == n);
-		public Transform Find(string n) => FindChild(n);
 	}
 
 	public class RectTransform : Transform
