@@ -52,11 +52,7 @@ public class CombatTests
 	public void ReloadRefillsTheMagazineWhenTheClipEnds()
 	{
 		Play.InPlay("call uiController ShootModeButton", "wait 0.5");
-		EnemyData zombie = Play.Zombies()[0];
-		zombie.enemyHP = 10000;
-		zombie.transform.position = new Vector3(20.5f, 10.4f, 65f);
-		Play.Run("wait 1");
-		zombie.transform.position = new Vector3(0f, 10.4f, 0f);
+		Play.ShootFor("wait 1");
 		weaponInfo pistol = Play.Weapon(weaponType.Pistol);
 		Assert.Equal(9, pistol.ammoCurrent);
 		Play.Run("call uiController ReloadWeaponButton", "wait 1");
@@ -74,12 +70,8 @@ public class CombatTests
 		weaponInfo gun = Play.Weapon(weaponType.Gun);
 		gun.ammoCurrent = 1;
 		gun.RefreshAmmoBar();
-		EnemyData zombie = Play.Zombies()[0];
-		zombie.enemyHP = 10000;
-		zombie.transform.position = new Vector3(20.5f, 10.4f, 65f);
-		Play.Run("wait 0.3");
+		Play.ShootFor("wait 0.3");
 		Assert.Equal(weaponState.Reload, linksFromObjects.shootScrS.charState.weapState);
-		zombie.transform.position = new Vector3(0f, 10.4f, 0f);
 		Play.Run("wait 2");
 		Assert.Equal(30, gun.ammoCurrent);
 		Assert.Equal(0, gun.ammoTotal);
@@ -89,11 +81,7 @@ public class CombatTests
 	public void FiveSecondsWithoutAShotReloadOnTheirOwn()
 	{
 		Play.InPlay("call uiController ShootModeButton", "wait 0.5");
-		EnemyData zombie = Play.Zombies()[0];
-		zombie.enemyHP = 10000;
-		zombie.transform.position = new Vector3(20.5f, 10.4f, 65f);
-		Play.Run("wait 0.1", "call uiController ShootModeButton", "wait 0.3");
-		zombie.transform.position = new Vector3(0f, 10.4f, 0f);
+		Play.ShootFor("wait 0.1", "call uiController ShootModeButton", "wait 0.3");
 		weaponInfo pistol = Play.Weapon(weaponType.Pistol);
 		int left = pistol.ammoCurrent;
 		Assert.True(left < 12);

@@ -60,9 +60,16 @@ public static class Play
 	public static EnemyData[] Zombies(string name = null) => EngineHost.Objects.Select(g => g.GetComponent<EnemyData>())
 		.Where(z => z != null && !z.enemyDead && (name == null || z.name == name)).ToArray();
 
+	/// <summary>Holds a zombie that won't die in the crosshair while the commands run, then takes it away.</summary>
+	public static void ShootFor(params string[] lines)
+	{
+		EnemyData zombie = Zombies()[0];
+		zombie.enemyHP = 10000;
+		zombie.transform.position = new Vector3(20.5f, 10.4f, 65f);
+		Run(lines);
+		zombie.transform.position = new Vector3(0f, 10.4f, 0f);
+	}
+
 	public static weaponInfo Weapon(weaponType type) => linksFromObjects.shootScrS.weaponList[(int)type];
 
-	/// <summary>Where the aim ray meets the ground plane's height + h at distance d ahead of the shoulder camera (player facing +z).</summary>
-	public static string Crosshair(float distance, float feet = 10.4f) =>
-		$"{ZombieScene.PlayerStart.x + 0.5f} {feet} {ZombieScene.PlayerStart.z - 1.2f + distance}".Replace(',', '.');
 }

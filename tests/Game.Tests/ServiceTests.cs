@@ -16,6 +16,7 @@ public class ServiceTests
 		Assert.Contains("TutorialText: \"Game over...\\nPoints: 5\\nBest score: 5", shown);
 		Assert.DoesNotContain("shown HpBar", shown);
 		Assert.True(linksFromObjects.MainCameraTr.localPosition.y > 5f);
+		Assert.Same(GameObject.Find("Hips").GetComponent<Rigidbody>(), GameObject.Find("spine1").GetComponent<CharacterJoint>().connectedBody);
 		Assert.Equal(5, PlayerPrefs.GetInt("MaxScore"));
 		shown = Play.Run("wait 1.5", "show");
 		Assert.Contains("Help us to win zombies!", shown);

@@ -72,9 +72,8 @@ public class TutorialTests
 	public void AnAutoReloadInPlayOffersTheGunOnceWhenAnAdIsLoaded()
 	{
 		Play.InPlay("call uiController ShootModeButton", "wait 0.5");
-		EnemyData zombie = Play.Zombies()[0];
-		zombie.transform.position = new Vector3(20.5f, 10.4f, 65f);
-		Play.Run("wait 0.1", "call uiController ShootModeButton", "ad loaded", "wait 5.5");
+		Play.ShootFor("wait 0.1", "call uiController ShootModeButton");
+		Play.Run("ad loaded", "wait 5.5");
 		Assert.Contains("Do you want to get a machine gun for ads?", Play.Run("show"));
 		Assert.Equal(0f, Time.timeScale);
 	}
