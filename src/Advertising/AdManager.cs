@@ -190,10 +190,7 @@ namespace Advertising
             Appodeal.hide(Appodeal.BANNER_BOTTOM);
         }
     }
-}
 
-namespace Advertising
-{
     /// <summary>
     /// Holds the ad network's app key and initialises the network when the scene starts, which
     /// registers the listener that brings ad-close callbacks back to the game.
