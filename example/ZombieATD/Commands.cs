@@ -61,22 +61,26 @@ public static class Commands
 		}
 	}
 
+	/// <summary>A public method of the first active component of that type, or a static one of a game class (AdCernel).</summary>
 	static string Call(string typeName, string method, string arg)
 	{
 		Component target = EngineHost.Objects.Where(g => g.activeInHierarchy)
 			.SelectMany(g => g.GetComponents<Component>()).FirstOrDefault(c => c.GetType().Name == typeName);
-		if (target == null) return "no active " + typeName + "\n";
-		MethodInfo m = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public);
+		Type type = target?.GetType() ?? typeof(tutorial).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName);
+		if (type == null) return "no active " + typeName + "\n";
+		MethodInfo m = type.GetMethod(method, BindingFlags.Public | (target == null ? BindingFlags.Static : BindingFlags.Instance));
 		if (m == null) return typeName + " has no public " + method + "\n";
+		object[] args = m.GetParameters().Select((p, i) => i > 0 || arg == null ? p.DefaultValue
+			: p.ParameterType == typeof(string) ? arg.Trim('"') : Convert.ChangeType(arg, p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
 		try
 		{
-			m.Invoke(target, arg == null ? null : new object[] { int.Parse(arg) });
+			object result = m.Invoke(target, args);
+			return m.ReturnType == typeof(void) ? "" : result + "\n";
 		}
 		catch (TargetInvocationException e)
 		{
 			return "error: " + e.InnerException.Message + "\n";
 		}
-		return "";
 	}
 
 	/// <summary>The view pad gets a press, a drag and a release; the move pad is held until "stick 0 0".</summary>
