@@ -121,8 +121,9 @@ public static class ZombieScene
 	}
 
 	/// <summary>
-	/// Root tagged "Zombie" on layer 2 with its data and task scripts; children: the model, the body
-	/// and head hit zones, and the small listener on layer 8 that hears shots.
+	/// Root tagged "Zombie" on layer 2 with its data and task scripts; children: the model with the
+	/// body and head hit zones in it (hidden with it on death), and the small listener on layer 8
+	/// that hears shots.
 	/// </summary>
 	static GameObject Zombie(string enemyName, bool big, int hp, int damage, Action<GameObject> task)
 	{
@@ -130,11 +131,11 @@ public static class ZombieScene
 		GameObject z = Obj("Zombie");
 		z.tag = "Zombie";
 		z.layer = IgnoreRaycast;
-		Obj("zombieModel", z.transform);
-		GameObject body = Obj("Body", z.transform);
+		Transform model = Obj("zombieModel", z.transform).transform;
+		GameObject body = Obj("Body", model);
 		Box(body, new Vector3(0.6f, 1.1f, 0.4f) * s, new Vector3(0f, 0.4f + 0.55f * s, 0f));
 		Add<EnemyGetDMG>(body);
-		GameObject head = Obj("Head", z.transform);
+		GameObject head = Obj("Head", model);
 		Sphere(head, 0.2f * s, new Vector3(0f, 0.4f + 1.1f * s + 0.2f * s, 0f));
 		Add<EnemyGetDMG>(head, h => h.headShoot = true);
 		GameObject listener = Obj("ZombieListener", z.transform);
@@ -201,7 +202,8 @@ public static class ZombieScene
 		Add<resetInfo>(Obj("ResetInfo"));
 		Add<Fps>(Obj("FPS"), f => f.showFPS = true);
 		Add<AdManager>(Obj("AdManager"), a => a.appKey = "zombie-atd-example-key");
-		Vector3[] bombs = { new Vector3(35f, 10.4f, 75f), new Vector3(5f, 10.4f, 62f), new Vector3(25f, 10.4f, 95f) };
+		// Outside the pickups' range, so that none lands on a bomb.
+		Vector3[] bombs = { new Vector3(45f, 10.4f, 75f), new Vector3(-5f, 10.4f, 62f), new Vector3(25f, 10.4f, 100f) };
 		for (int i = 0; i < bombs.Length; i++)
 		{
 			GameObject bomb = Obj("Bomb" + i, null, bombs[i]);

@@ -55,6 +55,17 @@ public static class Play
 	/// <summary>A new game past the training prompt, answered No with no ad loaded: play starts.</summary>
 	public static void InPlay(params string[] lines) => Start(new[] { "wait 1", "call uiController TutorialNo", "wait 0.1" }.Concat(lines).ToArray());
 
+	/// <summary>Runs frames until done: randomGenSupp's worker thread runs in real time, not in frames.</summary>
+	public static void Until(Func<bool> done)
+	{
+		for (int i = 0; i < 300 && !done(); i++)
+		{
+			Run("wait 0.1");
+			System.Threading.Thread.Sleep(5);
+		}
+		Assert.True(done());
+	}
+
 	public static T Find<T>(string name) where T : Component => GameObject.Find(name)?.GetComponent<T>();
 
 	public static EnemyData[] Zombies(string name = null) => EngineHost.Objects.Select(g => g.GetComponent<EnemyData>())

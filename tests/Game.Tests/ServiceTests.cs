@@ -105,7 +105,7 @@ public class ServiceTests
 		Assert.Contains("sound low_health volume 0.17 3D 0.00", Play.Run("show"));
 		zombie.Death();
 		linksFromObjects.randomGenSupp.SpawnSupportObjects(TypeSupportObjects.AidKit, 1);
-		Play.Run("wait 0.2");
+		Play.Until(() => GameObject.Find("AidKit(Clone)") != null);
 		Vector3 kit = GameObject.Find("AidKit(Clone)").transform.position;
 		Assert.DoesNotContain("sound low_health", Play.Run(FormattableString.Invariant($"move Player {kit.x} {kit.y} {kit.z}"), "wait 0.1", "show"));
 		GameObject.Find("Bomb1").GetComponent<BombExplosion>().ExplosionStart();

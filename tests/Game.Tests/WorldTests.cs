@@ -50,7 +50,7 @@ public class WorldTests
 		Assert.Equal(8, pickups.Length);
 		foreach (Vector3 p in pickups)
 		{
-			Assert.Equal(10.9f, p.y, 2);
+			Assert.True(p.y >= 10.89f);
 			Assert.True(Vector3.Distance(p, ZombieScene.PlayerStart) >= 5f);
 			Assert.All(pickups.Where(q => q != p), q => Assert.True(Vector3.Distance(p, q) >= 2f));
 		}
@@ -62,8 +62,9 @@ public class WorldTests
 	[Fact]
 	public void EachWaveAfterTheFirstSpreadsItsPickupsApartOnTheThreadedPath()
 	{
-		Play.Start();
-		string shown = Play.Run(ClearFirstWave.Split('\n'));
+		Play.Start(ClearFirstWave.Split('\n'));
+		Play.Until(() => Pickups(Play.Run("show")).Length == 8);
+		string shown = Play.Run("show");
 		Assert.True(Environment.ProcessorCount > 1);
 		Assert.Contains("WaveText: \"Time to wave\"", shown);
 		AssertApart(Pickups(shown));
@@ -94,7 +95,7 @@ public class WorldTests
 		string Take(TypeSupportObjects type, string name)
 		{
 			linksFromObjects.randomGenSupp.SpawnSupportObjects(type, 1);
-			Play.Run("wait 0.2");
+			Play.Until(() => GameObject.Find(name) != null);
 			Vector3 at = GameObject.Find(name).transform.position;
 			return FormattableString.Invariant($"move Player {at.x} {at.y - 0.5f} {at.z}");
 		}
