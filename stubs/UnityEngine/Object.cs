@@ -21,7 +21,6 @@ namespace UnityEngine
 			return ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) => !(a == b);
-		public static implicit operator bool(Object o) => o != null;
 		public override bool Equals(object o) => o is Object obj ? this == obj : o is null && destroyed;
 		public override int GetHashCode() => base.GetHashCode();
 		public override string ToString() => name;
@@ -44,14 +43,13 @@ namespace UnityEngine
 		public int layer;
 		public bool isStatic;
 
+		/// <summary>A UI object asks for a RectTransform in types.</summary>
 		public GameObject(string name, params Type[] types)
 		{
 			this.name = name;
 			Transform t = types.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform();
 			Attach(t);
 			EngineHost.gameObjects.Add(this);
-			foreach (Type type in types)
-				if (type != typeof(RectTransform) && type != typeof(Transform)) AddComponent(type);
 		}
 
 		public Transform transform => (Transform)components[0];
@@ -159,8 +157,7 @@ namespace UnityEngine
 		internal bool done;
 	}
 
-	public class YieldInstruction { }
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
