@@ -55,14 +55,6 @@ public static class AudioController
         Play(source, clip, position, new AudioSourceSettings { Volume = volume, Blend3DSound = blend3DSound });
     }
 
-    /// <summary>
-    /// The sources that are playing now.
-    /// </summary>
-    public static IEnumerable<AudioSource> Playing()
-    {
-        return pool.FindAll(s => s != null && s.isPlaying);
-    }
-
     private static void Play(AudioSource source, AudioClip clip, Vector3 position, AudioSourceSettings settings)
     {
         source.transform.position = position;

@@ -55,7 +55,8 @@ public static class Commands
 			}
 			return "unknown command: " + a[0] + "\n";
 		}
-		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
+		// ArgumentException: a call that lacks an argument the method has no default for.
+		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
 		{
 			return "bad command: " + line + "\n";
 		}
@@ -141,7 +142,7 @@ public static class Commands
 			if (g.GetComponent<supportObjectsScript>() != null || g.GetComponent<EnemyMeatZone>() != null || g.GetComponent<BombExplosion>() != null)
 				o.AppendLine($"object {g.name} at {g.transform.position}");
 		}
-		foreach (AudioSource s in AudioController.Playing())
+		foreach (AudioSource s in EngineHost.Objects.SelectMany(g => g.GetComponents<AudioSource>()).Where(s => s.isPlaying))
 			o.AppendLine($"sound {s.clip.name} volume {s.volume:0.00} 3D {s.spatialBlend:0.00}");
 		o.AppendLine($"ad: {(Appodeal.OnScreen == Appodeal.INTERSTITIAL ? "interstitial on screen" : Appodeal.OnScreen == Appodeal.REWARDED_VIDEO ? "rewarded video on screen" : "none on screen")}, loaded {(Advertising.AdCernel.IsLoadedRewardedVideoOrInterstitial() ? "yes" : "no")}, banner {(Appodeal.BannerShown ? "shown" : "hidden")}");
 		foreach (string label in EngineHost.GuiLabels) o.AppendLine("gui: " + label);

@@ -193,11 +193,6 @@ namespace UnityEngine
 			return co;
 		}
 
-		internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-		{
-			foreach (Coroutine co in coroutines.Where(c => c.owner == owner && c.routine == routine)) co.done = true;
-		}
-
 		static void Advance(Coroutine co)
 		{
 			// A coroutine ends with its object, or when the object is deactivated.

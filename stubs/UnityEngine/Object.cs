@@ -144,7 +144,6 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopCoroutine(IEnumerator routine) => EngineHost.StopCoroutine(this, routine);
 		public void Invoke(string methodName, float time) => EngineHost.Invoke(this, methodName, time);
 	}
 

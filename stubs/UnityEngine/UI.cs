@@ -16,7 +16,9 @@ namespace UnityEngine.UI
 	public class Image : Graphic
 	{
 		public Sprite sprite;
-		public float fillAmount = 1f;
+		float fill = 1f;
+		/// <summary>Kept within 0 and 1, as the engine keeps it.</summary>
+		public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
 	}
 
 	public class Text : Graphic

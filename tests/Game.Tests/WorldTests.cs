@@ -193,6 +193,9 @@ public class WorldTests
 		Assert.InRange(anim.GetFloat("forward"), 0.1f, 0.6f);
 		Play.Run("wait 0.15");
 		Assert.Equal(0f, anim.GetFloat("forward"), 2);
+		// A grab while the pad eases back holds again.
+		Play.Run("stick 0 300", "stick 0 0", "wait 0.05", "stick 0 300", "wait 0.3");
+		Assert.Equal(0.7f, anim.GetFloat("forward"), 2);
 	}
 
 	[Fact]

@@ -64,6 +64,7 @@ namespace UnityStandardAssets.CrossPlatformInput
         float screenHc;
         float timeReleaseC;
         float dpi;
+        Coroutine release; // the running release, stopped by the next press
 
         /// <summary>
         /// These events are static and outlive this pad. Clearing them here drops every subscriber,
@@ -147,7 +148,7 @@ namespace UnityStandardAssets.CrossPlatformInput
 
         public void OnPointerDown(PointerEventData data)
         {
-            StopCoroutine(Release());
+            if (release != null) StopCoroutine(release);
             m_Center = data.position;
         }
 
@@ -178,7 +179,7 @@ namespace UnityStandardAssets.CrossPlatformInput
 
         public void OnPointerUp(PointerEventData data)
         {
-            if (Joystick) StartCoroutine(Release());
+            if (Joystick) release = StartCoroutine(Release());
         }
 
         IEnumerator Release()
