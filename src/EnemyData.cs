@@ -221,6 +221,7 @@ public class EnemyData : MonoBehaviour
             // Adding a handler first means the event is never null when it is raised.
             ZombieDead += new tutorialZombieDead(EnemyDead);
             ZombieDead();
+            ZombieDead -= new tutorialZombieDead(EnemyDead);
         }
 
         if (enemyFreeWalkGroup)

@@ -62,15 +62,15 @@ public class EnemyRandomSpawn : MonoBehaviour
 
     /// <summary>
     /// Picks a random spawn point and tries again, by recursion, until one is at least 40 m from
-    /// the player.
+    /// the player. After as many tries as there are points, Update tries again next frame.
     /// </summary>
-    void GetRandomPoint()
+    void GetRandomPoint(int attempt = 0)
     {
         rndPoint = Random.Range(0, Enemy.enemySpawnPoints.Length);
         float distanceToPlayer = Vector3.Distance(playerPosition.position, Enemy.enemySpawnPoints[rndPoint].position);
         if (distanceToPlayer < 40f)
         {
-            GetRandomPoint();
+            if (attempt < Enemy.enemySpawnPoints.Length) GetRandomPoint(attempt + 1);
         }
         else if (distanceToPlayer >= 40f)
         {

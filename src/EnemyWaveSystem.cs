@@ -100,6 +100,11 @@ public class EnemyWaveSystem : MonoBehaviour {
 				numALLAvialablePoints++;
 			} 
 		}
+		// With no point far enough the wave waits: Update tries again next frame.
+		if (numALLAvialablePoints == 0) {
+			Enemy.enemyWaveCreateAfterTime = true;
+			return;
+		}
 		// The spawn count equals the wave size here, so wave 3 shows "Wave 3: 7/7".
 		Enemy.enemyWaveZombieSpawnCount = Enemy.enemyWaveZombieCount;
 

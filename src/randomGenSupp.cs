@@ -242,6 +242,8 @@ public class randomGenSupp : MonoBehaviour
             tmpPos = queueForCheck[i].pos;
             vecTmp = tmpPos + vecUp;
 
+            // DeleteObjOnList removes from supObjList on the main thread meanwhile.
+            lock (supObjList)
             if (supObjList.Count > 0)
             {
                 for (int g = supObjList.Count - 1; g > -1; g--)
@@ -264,7 +266,7 @@ public class randomGenSupp : MonoBehaviour
             {
                 for (int k = queueForCheck.Count - 1; k> i; k--)
                 {
-                    Vector3 posMassiveThread = queueForCheck[k].pos;
+                    Vector3 posMassiveThread = queueForCheck[k].pos + vecUp;
                     float magn = (vecTmp.x - posMassiveThread.x) * (vecTmp.x - posMassiveThread.x) + (vecTmp.y - posMassiveThread.y) * (vecTmp.y - posMassiveThread.y) + (vecTmp.z - posMassiveThread.z) * (vecTmp.z - posMassiveThread.z);
                     if (magn < distObj)
                     {
@@ -290,7 +292,7 @@ public class randomGenSupp : MonoBehaviour
 
     /// <summary>
     /// Tries up to attemptCounterMax random points, and returns false without placing anything when
-    /// the limit is reached.
+    /// none of them fits.
     /// </summary>
     bool GenerateOne(TypeSupportObjects typeG)
     {
@@ -335,7 +337,7 @@ public class randomGenSupp : MonoBehaviour
 
         } while (!resultRaycast && attemptCounter < attemptCounterMax);
 
-        if (attemptCounter == attemptCounterMax) return false;
+        if (!resultRaycast) return false;
         Debug.DrawRay(hit.position, Vector3.up * 10, Color.blue, 10);
         Vector3 pointTmp = hit.position;
         RaycastHit rayCastHitFindGround;
@@ -362,6 +364,7 @@ public class randomGenSupp : MonoBehaviour
     {
         tmpFind.pos = pos;
         tmpFind.type = type;
+        lock (supObjList)
         supObjList.RemoveAt(supObjList.FindIndex(FindSOI));
     }
 

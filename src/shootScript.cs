@@ -309,10 +309,10 @@ public class shootScript : MonoBehaviour
         {
             weaponList[(int)type].AddWeapon();
             linksFromObjects.UIControllerS.changeWeaponI.gameObject.SetActive(true);
+            countAvailableWeapons++;
+            linksFromObjects.CharAC.PlaySound(SoundsLibrary.GetAmmo);
         }
         else GetNewClip(type);
-        countAvailableWeapons++;
-        linksFromObjects.CharAC.PlaySound(SoundsLibrary.GetAmmo);
     }
     //Настройка положения самой камеры, и переключение режимов игры (Стрельба, бег)
     private void ShootModeChange ()

@@ -71,7 +71,7 @@ public class supportObjectsScript : MonoBehaviour {
                         OnGetAid();
                         if (!linksFromObjects.isTutorial)
                         {
-                            OnRemoveObject(type, pos);
+                            if (!StaticObj) OnRemoveObject(type, pos);
                         }
                         else
                         {

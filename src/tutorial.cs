@@ -349,6 +349,7 @@ public class tutorial : MonoBehaviour
             // the gun offer or straight into play.
             case 10:
                 uiController.OnClickTutorial -= new TutorialClickHandler(eventTutorial);
+                EnemyData.ZombieDead -= new EnemyData.tutorialZombieDead(ZombiDead);
                 Destroy(tmpPointMeat);
                 StartTutorial(false, true);
                 break;

@@ -40,6 +40,18 @@ public class WorldTests
 			Assert.Equal(Math.Min(1 + 2 * wave, 22), Play.Zombies(wave % 2 == 1 ? "FastWaveZombie(Clone)" : "BigWaveZombie(Clone)").Length);
 		}
 		Assert.All(Play.Zombies("BigWaveZombie(Clone)"), z => Assert.Equal((300 + 15, 20 + 5), (z.enemyHP, z.enemyDamage)));
+		// With every spawn point near the player the next wave waits until the player is far from one.
+		NearEverySpawnPoint();
+		KillWave();
+		Play.Run("wait 20.1");
+		Assert.Empty(Play.Zombies("FastWaveZombie(Clone)"));
+		Play.Run("move Player 20 10.4 110", "wait 0.1");
+		Assert.Equal(19, Play.Zombies("FastWaveZombie(Clone)").Length);
+	}
+
+	static void NearEverySpawnPoint()
+	{
+		foreach (Transform point in Enemy.enemySpawnPoints) point.position = ZombieScene.PlayerStart + new Vector3(5f, 0f, 0f);
 	}
 
 	static Vector3[] Pickups(string shown) => Regex.Matches(shown, @"object (AidKit|AmmoClipGun|Bonus)\(Clone\) at \(([-\d.]+), ([-\d.]+), ([-\d.]+)\)")
@@ -115,6 +127,11 @@ public class WorldTests
 		Assert.Contains("shown ChangeWeaponButton", shown);
 		Assert.Contains("PointsText: \"scores: 100\"", shown);
 		Play.Run(Take(TypeSupportObjects.Bonus, "Bonus(Clone)"), "wait 0.1");
+		// A gun already held only adds a clip: one weapon more is not counted, and one pickup sound plays.
+		Play.Run("wait 1", Take(TypeSupportObjects.GunStatic, "GunStatic(Clone)"), "wait 0.1");
+		Assert.Equal(60, Play.Weapon(weaponType.Gun).ammoTotal);
+		Assert.Equal(2, linksFromObjects.shootScrS.countAvailableWeapons);
+		Assert.Single(Regex.Matches(Play.Run("show"), "sound get_ammo"));
 		Assert.Equal(new[] { "FindFirst: Aidkit", "FindFirst: Ammo", "FindFirst: MachineGun", "FindFirst: Bonus" }, UserAnalytics.Messages.Where(m => m.StartsWith("FindFirst")));
 	}
 
@@ -137,6 +154,13 @@ public class WorldTests
 		Assert.True(hunter.enemyDistancePlayer < before - 0.5f);
 		hunter.Death();
 		Play.Run("wait 0.1");
+		Assert.Equal(10, Play.Zombies().Count(z => z.enemyFreeWalkGroup));
+		// With every spawn point near the player none takes the dead one's place until the player is far from one.
+		NearEverySpawnPoint();
+		free[1].Death();
+		Play.Run("wait 0.5");
+		Assert.Equal(9, Play.Zombies().Count(z => z.enemyFreeWalkGroup));
+		Play.Run("move Player 20 10.4 110", "wait 0.1");
 		Assert.Equal(10, Play.Zombies().Count(z => z.enemyFreeWalkGroup));
 	}
 
