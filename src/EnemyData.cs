@@ -219,9 +219,9 @@ public class EnemyData : MonoBehaviour
         if (enemyTutorial)
         {
             // Adding a handler first means the event is never null when it is raised.
-            ZombieDead += new tutorialZombieDead(EnemyDead);
+            ZombieDead += EnemyDead;
             ZombieDead();
-            ZombieDead -= new tutorialZombieDead(EnemyDead);
+            ZombieDead -= EnemyDead;
         }
 
         if (enemyFreeWalkGroup)

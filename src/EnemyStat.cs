@@ -16,7 +16,7 @@ public class EnemyStat : MonoBehaviour {
 
     void Awake()
     {
-        healthScript.OnDeathCharacter += new healthScript.DeathCharacterHandler(GetStat);
+        healthScript.OnDeathCharacter += GetStat;
     }
 
     public void GetStat()

@@ -109,6 +109,6 @@ public class linksFromObjects : MonoBehaviour {
 
 	public static bool RandomBool()
 	{ // 50/50
-		return (Random.Range (0f, 1f) > 0.5f) ? true : false;
+		return Random.Range (0f, 1f) > 0.5f;
 	}
 }

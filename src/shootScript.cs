@@ -317,9 +317,9 @@ public class shootScript : MonoBehaviour
     //Настройка положения самой камеры, и переключение режимов игры (Стрельба, бег)
     private void ShootModeChange ()
     {
-        // Toggles only when the camera is at position 0 on entry or at Shoulder on exit, so
+        // Toggles only when the camera is at Standart on entry or at Shoulder on exit, so
         // presses during the camera move are ignored.
-        if (!isShoot && (int)linksFromObjects.CamContrS.camPos == 0 || isShoot && linksFromObjects.CamContrS.camPos == cameraPosition.Shoulder)
+        if (!isShoot && linksFromObjects.CamContrS.camPos == cameraPosition.Standart || isShoot && linksFromObjects.CamContrS.camPos == cameraPosition.Shoulder)
         {
             isShoot = !isShoot;
             StartCoroutine(linksFromObjects.CamContrS.ChangeCameraPositionOnShoulder(isShoot));

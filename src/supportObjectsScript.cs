@@ -88,7 +88,7 @@ public class supportObjectsScript : MonoBehaviour {
                     OnGetWeapon(weaponType.Gun);
                     break;
                 case TypeSupportObjects.Bonus:
-                    Enemy.enemyScores += (int)(100);
+                    Enemy.enemyScores += 100;
                     linksFromObjects.UIControllerS.ChangePointsText(Enemy.enemyScores);
                     linksFromObjects.CharAC.PlaySound(SoundsLibrary.GetBonus);
                     linksFromObjects.CharacterS.GetComponent<statistics>().AddBonus();

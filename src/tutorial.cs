@@ -320,12 +320,12 @@ public class tutorial : MonoBehaviour
         switch (steps)
         {
             case 1:
-                TouchPad.OnTouchPadX += new TouchPad.OnTouchPadXHandler(TutorialFirstViewTouch);
-                uiController.OnClickTutorial += new TutorialClickHandler(eventTutorial);
-                uiController.OnChangeMode += new shootScript.ChangeShootMode(FirstShoot);
+                TouchPad.OnTouchPadX += TutorialFirstViewTouch;
+                uiController.OnClickTutorial += eventTutorial;
+                uiController.OnChangeMode += FirstShoot;
                 uiController.OnChangeWeapon += FirstChangeWeapon;
-                supportObjectsScript.OnTutorialPickup += new TutorialPickupHandler(TutorialCollecting);
-                EnemyData.ZombieDead += new EnemyData.tutorialZombieDead(ZombiDead);
+                supportObjectsScript.OnTutorialPickup += TutorialCollecting;
+                EnemyData.ZombieDead += ZombiDead;
                 // Half health, for example 50 of 100, lets the aid kit be taken, since
                 // supportObjectsScript ignores kits at full health.
                 linksFromObjects.HealthScrS.health = linksFromObjects.HealthScrS.maxHealth / 2;
@@ -348,8 +348,8 @@ public class tutorial : MonoBehaviour
             // Final click. No text is shown for step 10, and StartTutorial(false, true) leads into
             // the gun offer or straight into play.
             case 10:
-                uiController.OnClickTutorial -= new TutorialClickHandler(eventTutorial);
-                EnemyData.ZombieDead -= new EnemyData.tutorialZombieDead(ZombiDead);
+                uiController.OnClickTutorial -= eventTutorial;
+                EnemyData.ZombieDead -= ZombiDead;
                 Destroy(tmpPointMeat);
                 StartTutorial(false, true);
                 break;

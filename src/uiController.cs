@@ -452,7 +452,7 @@ public class uiController : MonoBehaviour
     void RefreshAmmoBar(int c, int m, int t, weaponType w)
     {
         // m must be non-zero; 12 of 30 gives 0.4. The pistol shows ammoPistolT instead of t.
-        ammoBarI.fillAmount = (float)c / (float)m;
+        ammoBarI.fillAmount = (float)c / m;
 
         if (w != weaponType.Pistol)
         {
