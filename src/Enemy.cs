@@ -52,11 +52,9 @@ public class Enemy : MonoBehaviour {
         
         // The scene must hold objects named EnemyPointSpawn0 through EnemyPointSpawn21. If one is
         // missing, Find returns null and GetComponent throws.
-        GameObject[] childs = new GameObject[enemySpawnPoints.Length];
         for (int i = 0; i < enemySpawnPoints.Length; i++)
         {
-            childs[i] = GameObject.Find("EnemyPointSpawn" + i);
-            enemySpawnPoints[i] = childs[i].GetComponent<Transform>();
+            enemySpawnPoints[i] = GameObject.Find("EnemyPointSpawn" + i).GetComponent<Transform>();
         }
 
         units = unitsHere.GetComponent<Transform>();
@@ -217,10 +215,8 @@ public class Enemy : MonoBehaviour {
 		GameObject[] enemys = GameObject.FindGameObjectsWithTag ("Zombie");
         enemyStartSpawnFreeZombie = false;
 		enemyWaveStop = true;
-		int i = 0;
 		foreach (GameObject enemy in enemys) {
-			Destroy (enemys [i]);
-			i++;
+			Destroy (enemy);
 		}
 	}
 

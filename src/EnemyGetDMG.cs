@@ -96,10 +96,9 @@ public class EnemyGetDMG : MonoBehaviour
 
     void HeadShootInf()
     {
-        string HSpar = "Prefub/Headshot";
-        GameObject HSp = (GameObject)Resources.Load(HSpar);
-        GameObject HSi = (GameObject)Instantiate(HSp, gameObject.transform.position, gameObject.transform.rotation);
-        HSi.transform.SetParent(enemyData.enemyCurrentPos, true);
+        GameObject headshotPrefab = (GameObject)Resources.Load("Prefub/Headshot");
+        GameObject headshot = (GameObject)Instantiate(headshotPrefab, gameObject.transform.position, gameObject.transform.rotation);
+        headshot.transform.SetParent(enemyData.enemyCurrentPos, true);
     }
 
     void BombExplosion()
@@ -110,8 +109,8 @@ public class EnemyGetDMG : MonoBehaviour
 
     void BloodEffect()
     {
-        string HPPath = "Prefub/Blood/Blood" + Random.Range(0, 5);
-        GameObject HPPrefab = (GameObject)Instantiate((GameObject)Resources.Load(HPPath), gameObject.transform.position, Quaternion.identity);
+        string bloodPath = "Prefub/Blood/Blood" + Random.Range(0, 5);
+        Instantiate(Resources.Load(bloodPath), gameObject.transform.position, Quaternion.identity);
     }
 
     /// <summary>

@@ -106,8 +106,7 @@ public class characterAudioController : MonoBehaviour
 				break;
 			case SoundsLibrary.GetAmmo:
 				// Integer Range excludes the upper bound, so this gives 0 or 1.
-				int tmpInt = Random.Range(0, 2);
-				if (tmpInt == 0)
+				if (Random.Range(0, 2) == 0)
 				{
 					AudioController.PlaySound(getAmmo1ASI);
 				}
@@ -118,8 +117,7 @@ public class characterAudioController : MonoBehaviour
 				break;
 			case SoundsLibrary.DamagePlayer:
 				// This gives 0, 1 or 2, one for each damage clip.
-				int tmpInt2 = Random.Range(0, 3);
-				switch (tmpInt2)
+				switch (Random.Range(0, 3))
 				{
 					case 0:
 						AudioController.PlaySound(damPl1ASI);

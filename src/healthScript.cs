@@ -105,9 +105,7 @@ public class healthScript : MonoBehaviour
 		if (health <= levelLowHP && health != 0)
 		{
 			lowHPPlayed = true;
-			float tmpF = levelLowHP;
-			float tmpF2 = health;
-			linksFromObjects.CharAC.LowHPSound((tmpF - tmpF2) / tmpF);
+			linksFromObjects.CharAC.LowHPSound((float)(levelLowHP - health) / levelLowHP);
 		}
 
 		// A hit also interrupts reloading.
