@@ -43,7 +43,7 @@ public class EnemyData : MonoBehaviour
     /// Number of attack or rage sounds still playing from this zombie. New ones are skipped while
     /// it is 3 or more; hurt sounds are not counted.
     /// </summary>
-    private int zombieSound = 0;
+    private int zombieSoundCount = 0;
     public Rigidbody enemyBoomAddForce;
     private CharacterController zombieController;
     public delegate void tutorialZombieDead();
@@ -129,13 +129,13 @@ public class EnemyData : MonoBehaviour
 
     public void EnemyPlayAttackSound()
     {
-        if (zombieSound >= 3) return;
+        if (zombieSoundCount >= 3) return;
 
         // The int overload of Random.Range excludes the upper bound, so this picks clips 0 to 3.
         zombieSoundClip = (AudioClip)Resources.Load("Sounds/zombie_attack" + UnityEngine.Random.Range(0, 4));
         Vector3 soundPosition = enemyCurrentPos.position;
         AudioController.PlaySoundAtPosition(zombieSoundClip, soundPosition);
-        zombieSound++;
+        zombieSoundCount++;
         // StartCoroutine runs up to the first yield at once, so the wait uses the length of the
         // clip just loaded, before another sound can replace the field.
         StartCoroutine(NowPlayingAtk());
@@ -144,24 +144,24 @@ public class EnemyData : MonoBehaviour
     IEnumerator NowPlayingAtk()
     {
         yield return new WaitForSeconds(zombieSoundClip.length);
-        zombieSound--;
+        zombieSoundCount--;
     }
 
     public void EnemyPlayRageSound()
     {
-        if (zombieSound >= 3) return;
+        if (zombieSoundCount >= 3) return;
 
         zombieSoundClip = (AudioClip)Resources.Load("Sounds/zombie_rage" + UnityEngine.Random.Range(0, 4));
         Vector3 soundPosition = enemyCurrentPos.position;
         AudioController.PlaySoundAtPosition(zombieSoundClip, soundPosition);
-        zombieSound++;
+        zombieSoundCount++;
         StartCoroutine(NowPlayingRage());
     }
 
     IEnumerator NowPlayingRage()
     {
         yield return new WaitForSeconds(zombieSoundClip.length);
-        zombieSound--;
+        zombieSoundCount--;
     }
 
     public void EnemyPlayGetDMGSound()

@@ -33,10 +33,10 @@ public class EnemyGetDMG : MonoBehaviour
 
         // Set when the zombie was not already chasing before this hit. It must be read before the
         // task is overwritten below, and it suppresses the random hurt reaction.
-        bool aTutoZomb = false;
+        bool wasNotFollowing = false;
         if (enemyData.enemyTask != "followToPlayer")
         {
-            aTutoZomb = true;
+            wasNotFollowing = true;
         }
 
         if (enemyData.enemyFreeWalkGroup)
@@ -85,8 +85,8 @@ public class EnemyGetDMG : MonoBehaviour
         {
             // Values 0 to 2 are possible, so the hurt sound and animation play on about 1 hit in
             // 3.
-            int a = Random.Range(0, 3);
-            if (!enemyData.enemyDead && a == 0 && aTutoZomb == false)
+            int hurtRoll = Random.Range(0, 3);
+            if (!enemyData.enemyDead && hurtRoll == 0 && wasNotFollowing == false)
             {
                 enemyData.EnemyPlayGetDMGSound();
                 enemyData.AnimSetGetDMG();
@@ -125,9 +125,9 @@ public class EnemyGetDMG : MonoBehaviour
             GameObject hitZombie = enemyColliders[i].gameObject;
             if (hitZombie.tag == "ZombieListener")
             {
-                EnemyData szenemyData = hitZombie.GetComponentInParent<EnemyData>();
-                szenemyData.timmerToNewTask = 10f;
-                szenemyData.enemyTask = "followToPlayer";
+                EnemyData listenerData = hitZombie.GetComponentInParent<EnemyData>();
+                listenerData.timmerToNewTask = 10f;
+                listenerData.enemyTask = "followToPlayer";
             }
         }
     }

@@ -31,50 +31,50 @@ public class EnemyStat : MonoBehaviour {
         enemyNumWaveStat = Enemy.enemyCurrentNumWave;
         enemyScoreStat = Enemy.enemyScores;
         enemyMaxScoreStat = Enemy.enemyMaxScores;
-        string bo = "Количество взорванных бомб: " + enemyBombStat;
+        string message = "Количество взорванных бомб: " + enemyBombStat;
         if (enemyBombStat > 0)
         {
-            UserAnalytics.PushMessageSent(bo);
+            UserAnalytics.PushMessageSent(message);
         }
 
         // The wave reached is always sent. Every other counter is sent only when it is above 0.
-        bo = "Игрок дошел до волны №: " + enemyNumWaveStat;
-        UserAnalytics.PushMessageSent(bo);
+        message = "Игрок дошел до волны №: " + enemyNumWaveStat;
+        UserAnalytics.PushMessageSent(message);
 
-        bo = "Набрано очков: " + enemyScoreStat;
+        message = "Набрано очков: " + enemyScoreStat;
         if (enemyScoreStat > 0)
         {
-            UserAnalytics.PushMessageSent(bo);
+            UserAnalytics.PushMessageSent(message);
         }
 
-        bo = "Набрано максимум очков: " + enemyMaxScoreStat;
+        message = "Набрано максимум очков: " + enemyMaxScoreStat;
         if (enemyMaxScoreStat > 0)
         {
-            UserAnalytics.PushMessageSent(bo);
+            UserAnalytics.PushMessageSent(message);
         }
 
-        bo = "Убито зомби из волны: " + enemyKillsWaveStat;
+        message = "Убито зомби из волны: " + enemyKillsWaveStat;
         if (enemyKillsWaveStat > 0)
         {
-            UserAnalytics.PushMessageSent(bo);
+            UserAnalytics.PushMessageSent(message);
         }
 
-        bo = "Убито зомби не из волны: " + enemyKillsFreewalkStat;
+        message = "Убито зомби не из волны: " + enemyKillsFreewalkStat;
         if (enemyKillsFreewalkStat > 0)
         {
-            UserAnalytics.PushMessageSent(bo);
+            UserAnalytics.PushMessageSent(message);
         }
 
-        bo = "Количество убийств в голову: " + enemyHeadshotKillsStat;
+        message = "Количество убийств в голову: " + enemyHeadshotKillsStat;
         if (enemyHeadshotKillsStat > 0)
         {
-            UserAnalytics.PushMessageSent(bo);
+            UserAnalytics.PushMessageSent(message);
         }
 
-        bo = "Убито зомби взрывами: " + enemyKillsByBombStat;
+        message = "Убито зомби взрывами: " + enemyKillsByBombStat;
         if (enemyKillsByBombStat > 0)
         {
-            UserAnalytics.PushMessageSent(bo);
+            UserAnalytics.PushMessageSent(message);
         }
 
         // Resets after sending so the next run starts from zero.

@@ -111,13 +111,13 @@ public class cameraController : MonoBehaviour
 		{
 			vecRot.x = input * -1f * speedCameraRotation * Time.deltaTime;
 			linksFromObjects.MainCameraTr.Rotate(vecRot);
-			float tmpVar = linksFromObjects.MainCameraTr.localRotation.eulerAngles.x;
+			float pitch = linksFromObjects.MainCameraTr.localRotation.eulerAngles.x;
 			// Clamping writes a pure x rotation, which also resets local y and z to 0.
-			if ((tmpVar > downLimit) & (tmpVar < 180f))
+			if ((pitch > downLimit) & (pitch < 180f))
 			{
 				linksFromObjects.MainCameraTr.localRotation = downLimitQ;
 			}
-			if ((tmpVar < upLimit) & (tmpVar >= 180f))
+			if ((pitch < upLimit) & (pitch >= 180f))
 			{
 				linksFromObjects.MainCameraTr.localRotation = upLimitQ;
 			}
@@ -251,7 +251,7 @@ public class cameraController : MonoBehaviour
 		do
 		{ // очищаем аддитивное смещение предыдущего кадра
 			// Removing last frame's offset keeps rotation applied elsewhere, such as pitch input.
-			Vector3 oldCamPos = linksFromObjects.MainCameraTr.localEulerAngles - rotAddShake;
+			Vector3 oldCamAngles = linksFromObjects.MainCameraTr.localEulerAngles - rotAddShake;
 			rotAddShake.x = rotAddShake.y = rotAddShake.z = 0f;
 
 			if (upS)
@@ -279,9 +279,9 @@ public class cameraController : MonoBehaviour
 			else
 			{
 				// On the last frame the local y and z angles are set to 0, and only pitch is kept.
-				oldCamPos.y = oldCamPos.z = rotAddShake.x = rotAddShake.y = rotAddShake.z = 0f;
+				oldCamAngles.y = oldCamAngles.z = rotAddShake.x = rotAddShake.y = rotAddShake.z = 0f;
 			}
-			linksFromObjects.MainCameraTr.localEulerAngles = oldCamPos + rotAddShake;
+			linksFromObjects.MainCameraTr.localEulerAngles = oldCamAngles + rotAddShake;
 			yield return null;
 		}
 		while (timerShake > 0f);

@@ -15,7 +15,7 @@ public class randomGenSupp : MonoBehaviour
     public Vector2 hiRange;
     public Vector2 lowRange;
 
-    bool resultRaycast;
+    bool placeFound;
     float distObj;
     float distChar;
 
@@ -35,7 +35,7 @@ public class randomGenSupp : MonoBehaviour
     SupObjInfo tmpObj;
     SupObjInfo tmpFind;
 
-    bool twoThread;
+    bool threadOnWork;
     bool genOnWork;
     int currentCountGeneration;
     TypeSupportObjects currentTypeGeneration;
@@ -105,9 +105,9 @@ public class randomGenSupp : MonoBehaviour
             frameCountTmp = Time.frameCount;
         }
 
-        // This runs only after the worker has cleared twoThread, so queueForCheck holds only
+        // This runs only after the worker has cleared threadOnWork, so queueForCheck holds only
         // accepted candidates.
-        if (genOnWork && !twoThread)
+        if (genOnWork && !threadOnWork)
         {
             // genOnWork is still true here, so this call queues a request for the shortfall
             // instead of running it now.
@@ -168,7 +168,7 @@ public class randomGenSupp : MonoBehaviour
         if (!genOnWork)
         {
             genOnWork = true;
-            twoThread = true;
+            threadOnWork = true;
 
             Vector3 newGenPos;
             int iter = 0;
@@ -287,7 +287,7 @@ public class randomGenSupp : MonoBehaviour
         }
         Debug.Log("Calculating Ended: Frame " + frameCountTmp + ", Count " + queueForCheck.Count+", Errors " + countErrors);
         // Clearing this hands queueForCheck back to Update for placement.
-        twoThread = false;
+        threadOnWork = false;
     }
 
     /// <summary>
@@ -309,11 +309,11 @@ public class randomGenSupp : MonoBehaviour
             newGenPos.z = Random.Range(lowRange.y, hiRange.y);
             newGenPos.y = 25;
 
-            resultRaycast = NavMesh.SamplePosition(newGenPos, out hit, 26, -1);
+            placeFound = NavMesh.SamplePosition(newGenPos, out hit, 26, -1);
             Vector3 tmpPosForCheck = hit.position + vecUp;
             
 
-            if (resultRaycast && supObjList.Count > 0)
+            if (placeFound && supObjList.Count > 0)
             {
                 for (int i = supObjList.Count - 1; i > -1; i--)
                 {
@@ -321,23 +321,23 @@ public class randomGenSupp : MonoBehaviour
                     float magn = (tmpPosForCheck.x - posMassive.x) * (tmpPosForCheck.x - posMassive.x) + (tmpPosForCheck.y - posMassive.y) * (tmpPosForCheck.y - posMassive.y) + (tmpPosForCheck.z - posMassive.z) * (tmpPosForCheck.z - posMassive.z);
                     if (magn < distObj)
                     {
-                        resultRaycast = false;
+                        placeFound = false;
                     }
                 }
             }
 
-            if (resultRaycast)
+            if (placeFound)
             {
                 float magn = (tmpPosForCheck.x - tmpPos.x) * (tmpPosForCheck.x - tmpPos.x) + (tmpPosForCheck.y - tmpPos.y) * (tmpPosForCheck.y - tmpPos.y) + (tmpPosForCheck.z - tmpPos.z) * (tmpPosForCheck.z - tmpPos.z);
                 if (magn < distChar)
                 {
-                    resultRaycast = false;
+                    placeFound = false;
                 }
             }
 
-        } while (!resultRaycast && attemptCounter < attemptCounterMax);
+        } while (!placeFound && attemptCounter < attemptCounterMax);
 
-        if (!resultRaycast) return false;
+        if (!placeFound) return false;
         Debug.DrawRay(hit.position, Vector3.up * 10, Color.blue, 10);
         Vector3 pointTmp = hit.position;
         RaycastHit rayCastHitFindGround;

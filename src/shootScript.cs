@@ -22,8 +22,8 @@ public class shootScript : MonoBehaviour
     float raycastUpdateTimer;
     float rayLength = 40;
     float shootTimer;
-    bool check1;
-    bool check2;
+    bool noAmmoSoundPlayed;
+    bool weaponModelsSwapped;
 
     public static GameObject tempPool;
     Animator anim;
@@ -122,19 +122,19 @@ public class shootScript : MonoBehaviour
 				}
 			}
 			// While a switch happens during aiming, the models swap when layer 2 reaches the idle
-			// change pose, and Ready returns when it leaves that pose. check2 keeps each step to
-			// once.
+			// change pose, and Ready returns when it leaves that pose. weaponModelsSwapped keeps each
+			// step to once.
 			if (isShoot && charState.weapState == weaponState.Change)
 			{
-				if (anim.GetCurrentAnimatorStateInfo(2).shortNameHash == AnimHashes.Animations.IdlePoseOnChangeWeapon && !check2)
+				if (anim.GetCurrentAnimatorStateInfo(2).shortNameHash == AnimHashes.Animations.IdlePoseOnChangeWeapon && !weaponModelsSwapped)
 				{
 					previousWeap.SetActive(false);
 					currentWeap.SetActive(true);
-					check2 = true;
+					weaponModelsSwapped = true;
 				}
-				if (anim.GetCurrentAnimatorStateInfo(2).shortNameHash != AnimHashes.Animations.IdlePoseOnChangeWeapon && check2)
+				if (anim.GetCurrentAnimatorStateInfo(2).shortNameHash != AnimHashes.Animations.IdlePoseOnChangeWeapon && weaponModelsSwapped)
 				{
-					check2 = false;
+					weaponModelsSwapped = false;
 					charState.weapState = weaponState.Ready;
 				}
 			}
@@ -151,18 +151,18 @@ public class shootScript : MonoBehaviour
 						enScr = rayHit.collider.GetComponent<EnemyGetDMG>();
 						if (currentWeap.status == weaponStatus.Empty)
 						{
-							// check1 lets the no-ammo sound play once until a shot or a miss
-							// resets it.
-							if (!check1)
+							// noAmmoSoundPlayed lets the no-ammo sound play once until a shot or a
+							// miss resets it.
+							if (!noAmmoSoundPlayed)
 							{
-								check1 = true;
+								noAmmoSoundPlayed = true;
 								shootTimer = 0;
 								linksFromObjects.CharAC.PlaySound(SoundsLibrary.NoAmmo);
 							}
 						}
 						if (currentWeap.status == weaponStatus.NeedReload)
 						{
-							check1 = false;
+							noAmmoSoundPlayed = false;
 							charState.weapState = weaponState.Reload;
 							shootTimer = 0;
 							anim.SetTrigger(AnimHashes.Parameters.Reload);
@@ -173,7 +173,7 @@ public class shootScript : MonoBehaviour
 						if (shootTimer <= 0 && currentWeap.status == weaponStatus.Ready && charState.weapState == weaponState.Ready && enScr != null)
 						{
 							timerToReload = 0;
-							check1 = false;
+							noAmmoSoundPlayed = false;
 							shootTimer = currentWeap.time;
 							enScr.TakeDamage(currentWeap.damage);
 							currentWeap.Shot(rayHit.distance, rayHit.point);
@@ -183,7 +183,7 @@ public class shootScript : MonoBehaviour
 					}
 					else
 					{
-						check1 = false;
+						noAmmoSoundPlayed = false;
 					}
 				}
 				// Both timers count down only while aiming, Ready and undamaged.
@@ -268,18 +268,18 @@ public class shootScript : MonoBehaviour
         {
             // Steps to the next available weapon in enum order, wrapping to 0. It relies on
             // countAvailableWeapons > 1 so that another weapon exists.
-            int tmp = (int)currentWeap.weapon;
+            int next = (int)currentWeap.weapon;
             do
             {
-                tmp++;
-                if (tmp + 1 > weaponList.Count)
+                next++;
+                if (next + 1 > weaponList.Count)
                 {
-                    tmp = 0;
+                    next = 0;
                 }
-            } while (weaponList[tmp].status == weaponStatus.NotAvailable);
+            } while (weaponList[next].status == weaponStatus.NotAvailable);
 
             previousWeap = currentWeap;
-            currentWeap = weaponList[tmp];
+            currentWeap = weaponList[next];
             // When not aiming the models swap at once; when aiming, Update swaps them at the
             // change pose.
             if (!isShoot)

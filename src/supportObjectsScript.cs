@@ -7,7 +7,7 @@ using UnityEngine;
 public class supportObjectsScript : MonoBehaviour {
 	[SerializeField]
     private Transform character;
-	private float dist;
+	private float sqrDistanceToTake;
 	public TypeSupportObjects type;
 	private Vector3 rot;
 	public float distanceToTake = 2f;//дистанция, с которой можно подобрать предмет
@@ -36,14 +36,15 @@ public class supportObjectsScript : MonoBehaviour {
     }
 
     /// <summary>
-    /// dist holds the squared radius so Update can skip the square root: distanceToTake 2 gives 4.
+    /// sqrDistanceToTake holds the squared radius so Update can skip the square root:
+    /// distanceToTake 2 gives 4.
     /// </summary>
     void Start () {
         //Запомним необходимые данные:
         //1. Ссылка на трансформ Основного Персонажа (Чтобы каждый кадр обновлять его положение)
         character = linksFromObjects.CharacterS.transform;
         //2. Расстояние, с которого можно подобрать предмет
-		dist = distanceToTake*distanceToTake;
+		sqrDistanceToTake = distanceToTake*distanceToTake;
         //3. Вектор, в котором будет определено направления вращения объекта
 		rot = Vector3.up;
 	}
@@ -58,7 +59,7 @@ public class supportObjectsScript : MonoBehaviour {
         Vector3 myPos = character.position,
                   pos = transform.position;
 		//Если расстояние <= минмальное растояние, с которого можно подобрать
-        if ((pos.x - myPos.x) * (pos.x - myPos.x) + (pos.y - myPos.y) * (pos.y - myPos.y) + (pos.z - myPos.z) * (pos.z - myPos.z) <= dist)
+        if ((pos.x - myPos.x) * (pos.x - myPos.x) + (pos.y - myPos.y) * (pos.y - myPos.y) + (pos.z - myPos.z) * (pos.z - myPos.z) <= sqrDistanceToTake)
         {
             switch (type)
             {

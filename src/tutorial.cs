@@ -15,7 +15,7 @@ public class tutorial : MonoBehaviour
     /// </summary>
     private int steps = 1;
     private int tutorialCollect = 0;
-    private bool step3 = false;
+    private bool viewTouched = false;
     public delegate void TutorialClickHandler();
     public delegate void TutorialAnswerHandler(bool value, bool repeat, bool manualStart);
     public delegate void TutorialPickupHandler();
@@ -25,10 +25,10 @@ public class tutorial : MonoBehaviour
     [SerializeField]
     private Transform zombTr;
 
-    private float tempTimer = 0;
-    private bool tempbool = false;
+    private float viewTimer = 0;
+    private bool started = false;
 
-    private GameObject tmpPointMeat;
+    private GameObject pointMeat;
     private bool initZombi = false;
 
 
@@ -36,9 +36,9 @@ public class tutorial : MonoBehaviour
     {
         // Runs once, on the first frame. A new game asks whether to train, and a replay goes
         // straight to the gun offer.
-        if (!tempbool)
+        if (!started)
         {
-            tempbool = true;
+            started = true;
             if (!resetInfo.isReset) //Новая игра
             {
                 TutorialRequest();
@@ -51,12 +51,12 @@ public class tutorial : MonoBehaviour
         }
         // Step 3 waits until the player has touched the right pad once, then lets 3 seconds of
         // scaled game time pass before advancing.
-        if (steps == 3 && step3)
+        if (steps == 3 && viewTouched)
         {
-            tempTimer += Time.deltaTime;
-            if (tempTimer > 3)
+            viewTimer += Time.deltaTime;
+            if (viewTimer > 3)
             {
-                tempTimer = 0;
+                viewTimer = 0;
                 tutorialSteps();
             }
         }
@@ -151,10 +151,10 @@ public class tutorial : MonoBehaviour
     /// Answer to the gun offer. false resumes time and restores the controls. true shows a rewarded
     /// video, or else an interstitial, and grants the gun and a clip even when no ad was loaded.
     /// </summary>
-    public void StartAfterGunAd(bool value, bool v2 = false, bool v3 = false)
+    public void StartAfterGunAd(bool value, bool repeat = false, bool manualStart = false)
     {
         uiController.OnClickYesOrNo -= StartAfterGunAd;
-        if (v3)
+        if (manualStart)
         {
             linksFromObjects.GunAdEvent = true;
         }
@@ -221,7 +221,7 @@ public class tutorial : MonoBehaviour
 
     private void TutorialFirstViewTouch(float i)
     {
-        step3 = true;
+        viewTouched = true;
         TouchPad.OnTouchPadX -= TutorialFirstViewTouch;
     }
 
@@ -332,7 +332,7 @@ public class tutorial : MonoBehaviour
                 linksFromObjects.UIControllerS.RefreshHPBar(linksFromObjects.HealthScrS.health);
                 Enemy.TutorialSpawnFirstZombie();
                 // Kept so step 10 can destroy it.
-                tmpPointMeat = Instantiate(linksFromObjects.SupportObjects[3], new Vector3(25.0f, 10.425f, 64.03f), Quaternion.Euler(0, Random.Range(0.0f, 359.0f), 0)) as GameObject;
+                pointMeat = Instantiate(linksFromObjects.SupportObjects[3], new Vector3(25.0f, 10.425f, 64.03f), Quaternion.Euler(0, Random.Range(0.0f, 359.0f), 0)) as GameObject;
                 break;
             // Reached after the first zombie dies. It spawns two of the three pickups, and the
             // third comes from TutorialCollecting.
@@ -350,7 +350,7 @@ public class tutorial : MonoBehaviour
             case 10:
                 uiController.OnClickTutorial -= eventTutorial;
                 EnemyData.ZombieDead -= ZombiDead;
-                Destroy(tmpPointMeat);
+                Destroy(pointMeat);
                 StartTutorial(false, true);
                 break;
         }

@@ -43,7 +43,7 @@ public class uiController : MonoBehaviour
     private float maxHP;
     private float speedBlood = 2.0f;
 
-    public delegate void RefreshAmmoHandler(int c, int m, int t, weaponType w);
+    public delegate void RefreshAmmoHandler(int current, int max, int total, weaponType weapon);
     public delegate void RefreshHPHandler(int hp);
 
     private float defaultAlpha;
@@ -449,15 +449,15 @@ public class uiController : MonoBehaviour
         } while (tmpCol.a > 0);
     }
 
-    void RefreshAmmoBar(int c, int m, int t, weaponType w)
+    void RefreshAmmoBar(int current, int max, int total, weaponType weapon)
     {
-        // m must be non-zero; 12 of 30 gives 0.4. The pistol shows ammoPistolT instead of t.
-        ammoBarI.fillAmount = (float)c / m;
+        // max must be non-zero; 12 of 30 gives 0.4. The pistol shows ammoPistolT instead of total.
+        ammoBarI.fillAmount = (float)current / max;
 
-        if (w != weaponType.Pistol)
+        if (weapon != weaponType.Pistol)
         {
             ammoPistolT.gameObject.SetActive(false);
-            ammoBarT.text = t.ToString();
+            ammoBarT.text = total.ToString();
         }
         else
         {

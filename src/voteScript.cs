@@ -35,9 +35,9 @@ public class voteScript : MonoBehaviour {
     {
         int vote = inf % 10;
         // Subtracting the units digit first makes the division exact; for 23, (23 - 3) / 10 = 2.
-        int num = (inf - vote) / 10;
+        int row = (inf - vote) / 10;
 
-        if (num == 1)
+        if (row == 1)
         {
             switch(vote)
             {
@@ -65,7 +65,7 @@ public class voteScript : MonoBehaviour {
             linksFromObjects.UIControllerS.Vote1 = vote;
         }
 
-        if (num == 2)
+        if (row == 2)
         {
             switch (vote)
             {
